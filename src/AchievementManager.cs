@@ -175,7 +175,7 @@ public class AchievementManager : MonoBehaviour {
                  || Input.GetKeyDown( openKey2 ) ) {
                 if ( PHelp.localMovement && DayNightEffects.instance.isDayCurrently ) {
                     ToggleVisibility( );
-                    PHelp.localMovement.CallCmdIsInUI( IsInUI( ) );          
+                    PHelp.localMovement.CmdIsInUI( IsInUI( ) );          
                 } 
                 
             }
@@ -196,7 +196,7 @@ public class AchievementManager : MonoBehaviour {
              && achievementCanvasGroup.alpha != 0) 
             {
                 ToggleVisibility( );
-                PHelp.localMovement.CallCmdIsInUI( false );    
+                PHelp.localMovement.CmdIsInUI( false );    
         }
 
     }

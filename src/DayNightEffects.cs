@@ -115,7 +115,7 @@ public class DayNightEffects : NetworkBehaviour
         // Reads this client's local flag, which may differ from state, before resetting per-day
         // spending at nightfall.
         if(!isDayCurrently && PlayerStatistics.instance)
-            PlayerStatistics.instance.UpdateMoneySpentDuringOneDay(overridePreviousValue: true);
+            PlayerStatistics.instance.UpdateMoneySpentDuringOneDay(0, true);
     }
 
     [ClientRpc]

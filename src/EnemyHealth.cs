@@ -68,7 +68,7 @@ public class EnemyHealth : IHealth {
 
     void OnDamaged(float dmg, Vector3 direction, float _forceMultipler)
     {
-        PHelp.instance.CallCmdDealDamageToEnemy(netId, dmg, direction, _forceMultipler);
+        PHelp.instance.CmdDealDamageToEnemy(netId, dmg, direction, _forceMultipler);
     }
 
     /*
@@ -115,11 +115,11 @@ public class EnemyHealth : IHealth {
                         wasHit = true;
                         if (bs._Weapon.isBuilding)
                         {
-                            PHelp.instance.CallCmdChooseTarget(netId, bs._Weapon.netId);
+                            PHelp.instance.CmdChooseTarget(netId, bs._Weapon.netId);
                         }
                         else
                         {
-                            PHelp.instance.CallCmdChooseTarget(netId, bs._Weapon._Player.netId);
+                            PHelp.instance.CmdChooseTarget(netId, bs._Weapon._Player.netId);
                         }
                     }
                 }
@@ -194,14 +194,14 @@ public class EnemyHealth : IHealth {
             GetComponent<NetworkTransform>().enabled = false;
 
             int coinsDropped = Mathf.RoundToInt (moneyDropChance.Evaluate (Random.value));
-            PHelp.instance.CallCmdDropMoney (transform.position, coinsDropped);
+            PHelp.instance.CmdDropMoney (transform.position, coinsDropped);
 
             if (drops.Count>0
                 && Random.value < dropRate) {
                 GameObject drop = drops[Random.Range(0, drops.Count)];
                 if (drop)
                 {
-                    PHelp.instance.CallCmdDropPickUp(transform.position, drop);
+                    PHelp.instance.CmdDropPickUp(transform.position, drop);
                 }
             }
         }

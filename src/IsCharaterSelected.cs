@@ -31,7 +31,7 @@ public class IsCharaterSelected : MonoBehaviour {
         }
         Analytics.CustomEvent("CharacterSelection", new Dictionary<string, object> { { "Selected character", t.characterPrefab.name } });
         transform.root.gameObject.SetActive(false);
-        AddCharacterModel.instance.CallCmdSetCharacter(t.characterPrefab.name);
+        AddCharacterModel.instance.CmdSetCharacter(t.characterPrefab.name);
     }
 
 

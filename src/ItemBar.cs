@@ -21,6 +21,7 @@ public class ItemBar : MonoBehaviour {
 	void Awake(){
 		
 		instance = this;
+		buttons = new List<ItemBarButton> (GetComponentsInChildren<ItemBarButton> (true));
 
 	}
 
@@ -149,7 +150,7 @@ public class ItemBar : MonoBehaviour {
 		});
 
 		if (activeButtons.Count == 1 && !activeButtons[0].sbi.weapon.isEquiped) {
-			buttons [0].Activate ();
+			activeButtons [0].Activate ();
 		}
 	
 	}

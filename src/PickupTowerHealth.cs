@@ -39,7 +39,7 @@ public class PickupTowerHealth : IPickup {
                 }
                 // Result is clamped to maxHealth; e.g. max 500, health 400, rnd 0.5 gives min(500,
                 // 650) = 500.
-                PHelp.instance.CallCmdHealMyBuilding(towers[i].netId, Mathf.Min(towers[i].maxHealth, towers[i].health + (towers[i].maxHealth * rnd)));
+                PHelp.instance.CmdHealMyBuilding(towers[i].netId, Mathf.Min(towers[i].maxHealth, towers[i].health + (towers[i].maxHealth * rnd)));
             }
 
             Destroy(gameObject);

@@ -69,7 +69,7 @@ public class PlayerHealth : IHealth
 
             if (isServer)
             {
-                DayNightEffects.instance.CallCmd_CheckGameOver();
+                DayNightEffects.instance.Cmd_CheckGameOver();
             }
         }
     }
@@ -108,7 +108,7 @@ public class PlayerHealth : IHealth
             }
             if (isServer)
             {
-                DayNightEffects.instance.CallCmd_CheckGameOver();
+                DayNightEffects.instance.Cmd_CheckGameOver();
             }
         }
 
