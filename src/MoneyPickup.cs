@@ -22,7 +22,7 @@ public class MoneyPickup : IPickup {
 			}
 
 			// remove
-			Destroy (transform.root.gameObject);
+			MHelp.instance.OnMoneyPickUp (transform.root.gameObject);
 
 		}
 	}

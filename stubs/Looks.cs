@@ -91,8 +91,9 @@ namespace UnityEngine
 
         internal override string Shown()
         {
-            return string.Join(" ", parameters.Select(p => p.Key + "=" + (p.Value is float f ? f.ToString("0.##") : p.Value))
+            var shown = string.Join(" ", parameters.Select(p => p.Key + "=" + (p.Value is float f ? f.ToString("0.##") : p.Value))
                 .Concat(weights.Select(w => (w.Key >= 0 && w.Key < layers.Length ? layers[w.Key] : "layer" + w.Key) + " weight=" + w.Value)));
+            return shown.Length > 0 ? shown : null;
         }
     }
 

@@ -42,15 +42,15 @@ namespace UnityEngine.Networking
 
     public sealed class NetworkIdentity : MonoBehaviour
     {
-        internal NetworkInstanceId id;
+        internal NetworkInstanceId instanceId;
         internal bool local, server, client;
 
-        public NetworkInstanceId netId { get { return id; } }
+        public NetworkInstanceId netId { get { return instanceId; } }
         public bool isLocalPlayer { get { return local; } }
 
-        void OnDestroy() { ClientScene.objects.Remove(id); }
+        void OnDestroy() { ClientScene.objects.Remove(instanceId); }
 
-        internal override string Shown() { return id.Value == 0 ? "not spawned" : "netId=" + id + (local ? " local player" : ""); }
+        internal override string Shown() { return instanceId.Value == 0 ? "not spawned" : "netId=" + instanceId + (local ? " local player" : ""); }
     }
 
     [RequireComponent(typeof(NetworkIdentity))]
@@ -62,7 +62,7 @@ namespace UnityEngine.Networking
         public bool isClient { get { return Identity.client; } }
         public bool isLocalPlayer { get { return Identity.local; } }
         public bool hasAuthority { get { return Identity.server || Identity.local; } }
-        public NetworkInstanceId netId { get { return Identity.id; } }
+        public NetworkInstanceId netId { get { return Identity.instanceId; } }
         public short playerControllerId { get { return 0; } }
 
         public virtual void OnStartServer() { }
@@ -122,12 +122,12 @@ namespace UnityEngine.Networking
                 Debug.LogError("SpawnObject for " + obj.name + ", NetworkServer is not active. Cannot spawn objects without an active server.");
                 return;
             }
-            foreach (var ni in obj.GetComponentsInChildren<NetworkIdentity>(true).Where(n => n.id.Value == 0))
+            foreach (var ni in obj.GetComponentsInChildren<NetworkIdentity>(true).Where(n => n.instanceId.Value == 0))
             {
-                ni.id = new NetworkInstanceId(++lastId);
+                ni.instanceId = new NetworkInstanceId(++lastId);
                 ni.server = true;
                 ni.client = NetworkClient.active;
-                ClientScene.objects[ni.id] = ni;
+                ClientScene.objects[ni.instanceId] = ni;
                 foreach (var nb in ni.GetComponents<NetworkBehaviour>())
                 {
                     var fields = new List<Hooked>();
@@ -147,7 +147,7 @@ namespace UnityEngine.Networking
         /// <summary>Removes the object from the network and destroys it, as the clients do.</summary>
         public static void UnSpawn(GameObject obj)
         {
-            foreach (var ni in obj.GetComponentsInChildren<NetworkIdentity>(true)) ClientScene.objects.Remove(ni.id);
+            foreach (var ni in obj.GetComponentsInChildren<NetworkIdentity>(true)) ClientScene.objects.Remove(ni.instanceId);
             Object.Destroy(obj);
         }
 
@@ -177,7 +177,7 @@ namespace UnityEngine.Networking
             foreach (var ni in ClientScene.objects.Values.ToList())
             {
                 if (!ni) continue;
-                ni.id = default(NetworkInstanceId);
+                ni.instanceId = default(NetworkInstanceId);
                 ni.server = ni.client = ni.local = false;
                 if (sceneObjects.Contains(ni.gameObject)) ni.gameObject.SetActive(false);
                 else Object.Destroy(ni.gameObject);
