@@ -85,6 +85,7 @@ namespace UnityEngine
                     if (Numbers(arg, 1, out numbers)) Wait(numbers[0]);
                     break;
                 case "show":
+                    if (arg.Length == 0) Console.WriteLine("fog " + RenderSettings.fogColor + string.Concat(Shader.globals.Select(g => ", " + g.Key + " " + g.Value)));
                     if (arg.Length == 0) objects.Where(g => g.activeInHierarchy && g.transform.parent == null).ToList().ForEach(g => Show(g, ""));
                     else if (Named(arg, out target)) Show(target, "");
                     break;

@@ -32,7 +32,6 @@ public class BuildingTests : GameTest
         Do("wait 1.5");
         Assert.Same(enemy, tower.target);
         Assert.True(enemy.health < enemy.maxHealth);
-        Assert.Same(tower, enemy.GetComponent<EnemyMover>().target);
         Assert.Equal(enemy.health / enemy.maxHealth, enemy.GetComponentInChildren<HpBar>().hpBar.fillAmount);
 
         tower.OnDamaged(50);

@@ -78,3 +78,46 @@ public class PlayerTests : GameTest
         Assert.Equal(2, player.GetComponentsInChildren<FiringMechanism_InGame>().Length);
     }
 }
+
+public class HealthAndMoneyTests : GameTest
+{
+    [Fact]
+    public void Job18_PlayerHurtByEnemies_RespawnsAtTheSwitch_DiesIntoGameOver()
+    {
+        var player = Host();
+        var health = player.GetComponent<PlayerHealth>();
+        var enemy = SpawnEnemy(new Vector3(0, 0, -0.8f));
+        Do("wait 2.5");
+        enemy.OnHit(null, 1000);
+        Assert.Equal(70f, health.health);
+        Assert.Equal(0.7f, player.GetComponentInChildren<HealthUI>().content.fillAmount, 4);
+        Assert.Equal(30f, PlayerStatistics.instance.GetStat(StatType.AccumulativeDamageTaken));
+
+        Do("wait 8");
+        Assert.False(DayNightEffects.instance.isDayCurrently);
+        Assert.Equal(100f, health.health);
+
+        for (int i = 0; i < 5; i++) SpawnEnemy(new Vector3(i - 2, 0, -1));
+        Do("wait 2.5");
+        Assert.True(health.isDead);
+        Assert.False(health.isTargetable || player.GetComponent<PlayerMovement>().enabled);
+        Assert.True(player.GetComponentInChildren<Animator>().GetBool("Lost"));
+        Assert.True(GameObject.Find("GameOverPanel"));
+        Assert.Contains("analytics: Player death {Night when died=0, Death position=(0.0, 0.0, -2.0)}", Output);
+    }
+
+    [Fact]
+    public void Job19_CoinAddsMoney_ShownCountingUp()
+    {
+        var player = Host();
+        var coin = Object.Instantiate(player.moneyPref, player.transform.position, Quaternion.identity);
+        UnityEngine.Networking.NetworkServer.Spawn(coin);
+        Do("wait 0.04");
+        int money = player.GetComponent<PlayerInventory>().GetMoney();
+        Assert.InRange(money, 10, 19);
+        Assert.NotEqual("Gold: " + money, Find<Text>("Money").text);
+        Do("wait 0.2");
+        Assert.Equal("Gold: " + money, Find<Text>("Money").text);
+        Assert.Equal(money, PlayerStatistics.instance.GetStat(StatType.CurrentMoneySavingStreakInGold));
+    }
+}
