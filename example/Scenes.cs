@@ -249,7 +249,9 @@ public static class Scenes
         var fill = UI("Fill", health).Add<Image>();
         health.Add<CanvasGroup>();
         health.Add<HealthUI>(h => h.content = fill);
-        Label("Name", hud, "", 0, 30).gameObject.Add<PlayerNameUI>();
+        var name = Label("Name", hud, "", 0, 30).gameObject;
+        name.Add<PlayerNameUI>();
+        name.Add<LookAtCamera>();
         var shop = UI("InShop", hud, 0, 60);
         var shopText = Label("InShopText", shop, "In the shop").gameObject;
         shopText.SetActive(false);
