@@ -162,7 +162,7 @@ namespace UnityEngine
                 if (shown != null) name += " " + shown;
                 return c is Behaviour b && !b.enabled ? name + " (off)" : name;
             });
-            Console.WriteLine(indent + go.name + " " + go.transform.Shown() + (go.tag == "Untagged" ? "" : " #" + go.tag) + ": " + string.Join(", ", parts));
+            Console.WriteLine(indent + go.name + " " + go.transform.Shown() + (go.tag == "Untagged" ? "" : " #" + go.tag) + (parts.Any() ? ": " + string.Join(", ", parts) : ""));
             foreach (Transform child in go.transform)
                 if (child.gameObject.activeSelf) Show(child.gameObject, indent + "  ");
         }

@@ -184,7 +184,10 @@ namespace UnityEngine
             var frame = new StackTrace(e).GetFrames()?.FirstOrDefault(f => f.GetMethod()?.DeclaringType?.Assembly != typeof(Engine).Assembly)
                 ?? new StackTrace(e).GetFrame(0);
             var where = frame?.GetMethod();
-            Console.WriteLine(e.GetType().Name + ": " + e.Message + (where == null ? "" : "\n  at " + where.DeclaringType?.Name + "." + where.Name));
+            var type = where?.DeclaringType;
+            if (type != null && type.Name.StartsWith("<")) type = type.DeclaringType;
+            string method = where == null ? null : where.Name.StartsWith("<") ? where.Name.Substring(1, where.Name.IndexOf('>') - 1) : where.Name;
+            Console.WriteLine(e.GetType().Name + ": " + e.Message + (where == null ? "" : "\n  at " + type?.Name + "." + method));
         }
 
         /// <summary>Runs one frame: input, a pending load, Start, FixedUpdate, physics, Update, coroutines, SyncVar hooks, destroys.</summary>
