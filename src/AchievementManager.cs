@@ -50,9 +50,10 @@ public class AchievementManager : MonoBehaviour {
             instance = this;
        }
        else {
-            // A duplicate created on scene reload removes itself; Destroy only takes effect at the
-            // end of the frame, so the rest of Awake still runs.
+            // A duplicate created on scene reload removes itself, and leaves the kept statistics and
+            // achievements alone.
             Destroy( gameObject );
+            return;
        }
 
         DontDestroyOnLoad( gameObject );

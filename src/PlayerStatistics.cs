@@ -37,7 +37,7 @@ public class PlayerStatistics : MonoBehaviour {
     public void Awake() {
 
         stats = new Dictionary<StatType, float>();
-        instance = this;
+        if ( !instance ) instance = this;
 
     }
 

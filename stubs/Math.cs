@@ -217,7 +217,7 @@ namespace UnityEngine
 
     public static class Random
     {
-        public static float value { get { return (float)Engine.random.NextDouble(); } }
+        public static float value { get { return (float)(Engine.random.Next(int.MaxValue) / (double)(int.MaxValue - 1)); } }
         public static int Range(int min, int max) { return max <= min ? min : Engine.random.Next(min, max); }
         public static float Range(float min, float max) { return min + (max - min) * value; }
 

@@ -63,6 +63,21 @@ public class StatisticsTests : GameTest
     }
 }
 
+public class MenuReturnTests : GameTest
+{
+    [Fact]
+    public void StatisticsKeepCountingAfterAReturnToTheMenu()
+    {
+        Host();
+        GameOverCanvas.instance.Show();
+        Do("ui menu", "wait 0.1", "ui play", "ui host", "ui Max", "ui start", "wait 0.1");
+        SpawnEnemy(new Vector3(0, 0, 10)).OnHit(null, 1000);
+        Assert.Equal(1f, PlayerStatistics.instance.GetStat(StatType.EnemiesKilled));
+        Assert.Single(All<AchievementManager>());
+        Assert.Contains("trophy unlocked: 4", Output);
+    }
+}
+
 public class EffectsTests : GameTest
 {
     [Fact]
