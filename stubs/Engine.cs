@@ -41,7 +41,12 @@ namespace UnityEngine
         }
 
         /// <summary>Loads the first scene at once, before any frame runs.</summary>
-        public static void Start(string sceneName) { Load(FindScene(sceneName)); }
+        public static void Start(string sceneName)
+        {
+            var s = FindScene(sceneName);
+            if (s == null) throw new ArgumentException(NotInBuild(sceneName));
+            Load(s);
+        }
 
         /// <summary>Makes a prefab: outside the scene, no lifecycle, never found. Children parented to it become part of it.</summary>
         public static GameObject Prefab(string name)
@@ -84,19 +89,16 @@ namespace UnityEngine
             Physics.Reset();
         }
 
-        static SceneData FindScene(string name)
-        {
-            var s = scenes.FirstOrDefault(x => x.name == name);
-            if (s == null) throw new ArgumentException("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings");
-            return s;
-        }
+        static SceneData FindScene(string name) { return scenes.FirstOrDefault(x => x.name == name); }
+
+        static string NotInBuild(string name) { return "Scene '" + name + "' couldn't be loaded because it has not been added to the build settings"; }
 
         internal static Scene SceneOf(SceneData s) { return s == null ? new Scene(null, -1) : new Scene(s.name, s.buildIndex); }
 
         internal static bool RequestLoad(string name)
         {
-            pendingLoad = scenes.FirstOrDefault(x => x.name == name);
-            if (pendingLoad == null) Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings");
+            pendingLoad = FindScene(name);
+            if (pendingLoad == null) Debug.LogError(NotInBuild(name));
             return pendingLoad != null;
         }
 
@@ -141,7 +143,7 @@ namespace UnityEngine
                 mb.awoken = true;
                 Call(mb, "Awake");
             }
-            bool on = live && mb.enabled && !mb.destroyed && mb.gameObject.activeInHierarchy;
+            bool on = mb.enabled && !mb.destroyed && mb.gameObject.activeInHierarchy;
             if (on && !mb.onEnabled)
             {
                 mb.onEnabled = true;
