@@ -5,15 +5,6 @@ using Xunit;
 
 public class BuildingTests : GameTest
 {
-    static TowerScript Place(Vector3 at)
-    {
-        var before = All<TowerScript>().Where(t => t.isPlaced).ToList();
-        Do("press Alpha2");
-        AimAt(at);
-        Do("wait 0.02", "press Mouse0", "wait 0.1");
-        return All<TowerScript>().Single(t => t.isPlaced && !before.Contains(t));
-    }
-
     [Fact]
     public void Job14_TowerPlacedWhereClicked_AimsAndFiresByItself_BarsFollowHealth()
     {

@@ -50,6 +50,16 @@ public abstract class GameTest : IDisposable
         Do(FormattableString.Invariant($"mouse {400 + point.x / Camera.UnitsPerPixel} {300 + point.z / Camera.UnitsPerPixel}"));
     }
 
+    /// <summary>Equips the building in the second hotbar slot and clicks to place it at a ground point.</summary>
+    protected static TowerScript Place(Vector3 at)
+    {
+        var before = All<TowerScript>().Where(t => t.isPlaced).ToList();
+        Do("press Alpha2");
+        AimAt(at);
+        Do("wait 0.02", "press Mouse0", "wait 0.1");
+        return All<TowerScript>().Single(t => t.isPlaced && !before.Contains(t));
+    }
+
     /// <summary>Spawns an enemy of the night's first kind at a point, as the spawner does.</summary>
     protected static EnemyHealth SpawnEnemy(Vector3 at)
     {

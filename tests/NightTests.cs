@@ -49,10 +49,9 @@ public class NightTests : GameTest
         Assert.True(health.health < 100);
         Assert.Equal(health.health / 100, player.GetComponentInChildren<HealthUI>().content.fillAmount);
 
-        Do("ui get Tower", "wait 0.1", "press Alpha2");
-        AimAt(new Vector3(-3, 0, 0));
-        Do("wait 0.02", "press Mouse0", "wait 1.5");
-        var tower = All<TowerScript>().Single(t => t.isPlaced);
+        Do("ui get Tower", "wait 0.1");
+        var tower = Place(new Vector3(-3, 0, 0));
+        Do("wait 1.4");
         Assert.Same(tower, enemy.GetComponent<EnemyMover>().target);
         Do("wait 1");
         Assert.True(Vector3.Distance(enemy.transform.position, tower.transform.position) < 1.5f);

@@ -23,10 +23,8 @@ public class PickupTests : GameTest
         Do("wait 0.04");
         Assert.Equal(100f, health.health);
 
-        Do("ui get Tower", "wait 0.1", "press Alpha2");
-        AimAt(new Vector3(6, 0, 6));
-        Do("wait 0.02", "press Mouse0", "wait 0.1");
-        var tower = All<TowerScript>().Single(t => t.isPlaced);
+        Do("ui get Tower", "wait 0.1");
+        var tower = Place(new Vector3(6, 0, 6));
         tower.OnDamaged(100);
         Drop("TowerHealthPickup", player.transform.position);
         Do("wait 0.04");

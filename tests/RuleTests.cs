@@ -150,9 +150,8 @@ public class PlayRuleTests : GameTest
 
         Do("press Tab", "press Alpha3");
         Assert.Equal("Pistol", player.currentWeapon.GetComponent<SkillBarItem>().itemName);
-        Do("press Tab", "press Alpha2");
-        AimAt(new Vector3(3, 0, 3));
-        Do("wait 0.02", "press Mouse0", "wait 0.1");
+        Do("press Tab");
+        Place(new Vector3(3, 0, 3));
         Assert.Equal("1", slots[1].ammoCountText.text);
         Assert.Empty(TowerCounter.instance.towers);
     }
@@ -205,10 +204,8 @@ public class PlayRuleTests : GameTest
     public void TowerTargetsTheNearestLivingEnemyInRange()
     {
         Host();
-        Do("ui get Tower", "wait 0.1", "press Alpha2");
-        AimAt(new Vector3(0, 0, 8));
-        Do("wait 0.02", "press Mouse0", "wait 0.1");
-        var tower = All<TowerScript>().Single(t => t.isPlaced);
+        Do("ui get Tower", "wait 0.1");
+        var tower = Place(new Vector3(0, 0, 8));
         var far = SpawnEnemy(new Vector3(0, 0, 13));
         var near = SpawnEnemy(new Vector3(0, 0, 12));
         var outside = SpawnEnemy(new Vector3(0, 0, 14.5f));
