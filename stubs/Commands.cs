@@ -33,10 +33,8 @@ namespace UnityEngine
             {
                 case "press":
                     if (!Key(arg, out key)) break;
-                    bool wasHeld = Input.GetKey(key);
-                    Input.Hold(key);
+                    Input.Press(key);
                     Frame();
-                    if (!wasHeld) Input.Release(key);
                     break;
                 case "hold":
                     if (Key(arg, out key)) Input.Hold(key);
@@ -58,7 +56,7 @@ namespace UnityEngine
                     break;
                 case "hover":
                 case "unhover":
-                    if (!Named(arg, out target)) break;
+                    if (!Named(arg, out target) || (command == "hover" && Blocked(target, g => !g.blocksRaycasts, "does not take the pointer"))) break;
                     var pointer = new PointerEventData { position = Input.mousePosition };
                     EventSystem.hovered = command == "hover" ? target : null;
                     Handle(() =>
@@ -70,7 +68,8 @@ namespace UnityEngine
                     break;
                 case "drag":
                     int cut = arg.LastIndexOf(' ', Math.Max(0, arg.LastIndexOf(' ') - 1));
-                    if (cut < 0 || !Numbers(arg.Substring(cut + 1), 2, out numbers) || !Named(arg.Substring(0, cut).Trim(), out target)) break;
+                    if (cut < 0 || !Numbers(arg.Substring(cut + 1), 2, out numbers) || !Named(arg.Substring(0, cut).Trim(), out target)
+                        || Blocked(target, g => !g.blocksRaycasts, "does not take the pointer")) break;
                     var drag = new PointerEventData { position = Input.mousePosition };
                     Handle(() =>
                     {
@@ -138,13 +137,12 @@ namespace UnityEngine
                 Console.WriteLine("error: " + target.name + " is not a button or a toggle");
                 return false;
             }
-            bool blocked = false;
-            for (var t = target.transform; t != null; t = t.parent) blocked |= t.GetComponents<CanvasGroup>().Any(g => !g.interactable);
-            if (!selectable.interactable || !selectable.enabled || blocked)
+            if (!selectable.interactable || !selectable.enabled)
             {
                 Console.WriteLine("error: " + target.name + " is not interactable");
                 return false;
             }
+            if (Blocked(target, g => !g.interactable, "is not interactable")) return false;
             var toggle = selectable as Toggle;
             Handle(() =>
             {
@@ -152,6 +150,18 @@ namespace UnityEngine
                 else ((Button)selectable).onClick.Invoke();
             });
             return true;
+        }
+
+        /// <summary>Whether a CanvasGroup on the element or above it keeps the pointer from it, as said by the error line.</summary>
+        static bool Blocked(GameObject target, Func<CanvasGroup, bool> blocks, string why)
+        {
+            for (var t = target.transform; t != null; t = t.parent)
+                if (t.GetComponents<CanvasGroup>().Any(blocks))
+                {
+                    Console.WriteLine("error: " + target.name + " " + why);
+                    return true;
+                }
+            return false;
         }
 
         static void Show(GameObject go, string indent)

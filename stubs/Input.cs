@@ -17,6 +17,7 @@ namespace UnityEngine
     public static class Input
     {
         static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> pressed = new HashSet<KeyCode>();
         static HashSet<KeyCode> down = new HashSet<KeyCode>(), previous = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
         static float wheel;
 
@@ -25,6 +26,8 @@ namespace UnityEngine
         /// <summary>The key stays down until Release.</summary>
         public static void Hold(KeyCode key) { held.Add(key); }
         public static void Release(KeyCode key) { held.Remove(key); }
+        /// <summary>The key goes down in the next frame, whatever its state before, and is not held after it.</summary>
+        public static void Press(KeyCode key) { pressed.Add(key); }
 
         /// <summary>The scroll wheel's value for the frames to come, until set back to 0.</summary>
         public static void Scroll(float value) { wheel = value; }
@@ -32,6 +35,7 @@ namespace UnityEngine
         internal static void Reset()
         {
             held.Clear();
+            pressed.Clear();
             previous.Clear();
             down.Clear();
             up.Clear();
@@ -41,9 +45,11 @@ namespace UnityEngine
 
         internal static void BeginFrame()
         {
-            down = new HashSet<KeyCode>(held.Except(previous));
-            up = new HashSet<KeyCode>(previous.Except(held));
-            previous = new HashSet<KeyCode>(held);
+            var now = new HashSet<KeyCode>(held.Union(pressed));
+            down = new HashSet<KeyCode>(now.Except(previous).Union(pressed));
+            up = new HashSet<KeyCode>(previous.Except(now));
+            previous = now;
+            pressed.Clear();
         }
 
         public static bool GetKey(KeyCode key) { return previous.Contains(key); }

@@ -280,7 +280,7 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Linear between its keys, clamped outside them.</summary>
+    /// <summary>Eases between its keys, clamped outside them.</summary>
     public class AnimationCurve
     {
         readonly List<Keyframe> keys = new List<Keyframe>();
@@ -302,8 +302,10 @@ namespace UnityEngine
             for (int i = 1; i < keys.Count; i++)
                 if (time <= keys[i].time)
                 {
+                    // Unity's cubic Hermite between two keys; keys made from a time and a value have flat tangents.
                     Keyframe a = keys[i - 1], b = keys[i];
-                    return a.value + (b.value - a.value) * (time - a.time) / (b.time - a.time);
+                    float t = (time - a.time) / (b.time - a.time);
+                    return a.value + (b.value - a.value) * t * t * (3 - 2 * t);
                 }
             return keys[keys.Count - 1].value;
         }

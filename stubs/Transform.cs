@@ -107,8 +107,9 @@ namespace UnityEngine
 
         internal override string Shown()
         {
-            Vector3 p = position;
-            return string.Format("({0:0.##}, {1:0.##}, {2:0.##})", p.x, p.y, p.z);
+            Vector3 p = position, e = eulerAngles;
+            string rot = string.Format("({0:0.#}, {1:0.#}, {2:0.#})", e.x, e.y, e.z);
+            return string.Format("({0:0.##}, {1:0.##}, {2:0.##})", p.x, p.y, p.z) + (rot == "(0, 0, 0)" ? "" : " rot " + rot);
         }
     }
 

@@ -43,7 +43,10 @@ namespace UnityEngine.UI
     public class Image : Graphic
     {
         public Sprite sprite;
-        public float fillAmount = 1f;
+        [SerializeField] float fill = 1f;
+
+        /// <summary>Kept within 0 to 1, as Unity's.</summary>
+        public float fillAmount { get { return fill; } set { fill = Mathf.Clamp01(value); } }
 
         internal override string Shown()
         {

@@ -98,7 +98,7 @@ public class MenuTests : GameTest
     public void Job7_WindowFollowsTheDrag()
     {
         Engine.Start(Scenes.Menu);
-        Do("drag window 30 -20", "drag window 5 5");
+        Do("press Tab", "drag window 30 -20", "drag window 5 5");
         Vector2 moved = Find<RectTransform>("AchievementPanel").anchoredPosition;
         Assert.Equal(35f, moved.x);
         Assert.Equal(-15f, moved.y);
@@ -108,7 +108,7 @@ public class MenuTests : GameTest
     public void Job8_TooltipShownWhileHovered()
     {
         Engine.Start(Scenes.Menu);
-        Do("hover help");
+        Do("press Tab", "hover help");
         Assert.True(GameObject.Find("tooltip"));
         Do("unhover help");
         Assert.False(GameObject.Find("tooltip"));

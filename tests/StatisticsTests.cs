@@ -43,6 +43,8 @@ public class StatisticsTests : GameTest
         Do("press I");
         Assert.Equal(0f, panel.alpha);
         Assert.False(player.GetComponent<PlayerMovement>().isInUI);
+        Do("press Tab", "press Tab");
+        Assert.Equal(0f, panel.alpha);
     }
 
     [Fact]
