@@ -421,7 +421,12 @@ public static class Scenes
         net.Add<MultiUITestHide>(h => h.hostButton = host);
 
         var dayNight = Obj("DayNight");
-        dayNight.Add<Animator>().SetBool("Day", true);
+        dayNight.Add<Animator>(a =>
+        {
+            a.stateParameter = "Day";
+            a.trueClip = DayNightClip("Day", 0.5f, 1.2f, 0.2f, new Color(0.6f, 0.65f, 0.7f), 0.5f, 3);
+            a.falseClip = DayNightClip("Night", 1.57f, 0.2f, 1.77f, new Color(0.1f, 0.1f, 0.2f), 1, 6);
+        }).SetBool("Day", true);
         var dayLight = Obj("DayLight", dayNight).Add<Light>(l => l.color = new Color(1, 0.95f, 0.8f));
         var nightLight = Obj("NightLight", dayNight).Add<Light>(l => l.color = new Color(0.4f, 0.5f, 1f));
         var fire = Obj("Campfire", dayNight);
@@ -450,6 +455,7 @@ public static class Scenes
             s.mediumEnemyprefs = new List<GameObject> { skeleton };
             s.hardEnemyprefs = new List<GameObject> { necromancer };
             s.enemyList = new List<EnemyHealth>();
+            s.roundNumber = 0;
             s.spawnTime = 2;
             s.waitBetweenRounds = 10;
         });
@@ -479,7 +485,10 @@ public static class Scenes
         hotbar.Add<ItemBar>();
         var armory = UI("Armory", hud, 300, 0);
         foreach (var item in new[] { "Tower", "Barricade", "Rocket Launcher" })
-            Button("get " + item, armory, item, 0, -40 * armory.transform.childCount).onClick.AddListener(() => PHelp.instance.GetWeapon(item, PHelp.instance.netId));
+            Button("get " + item, armory, item, 0, -40 * armory.transform.childCount).onClick.AddListener(() =>
+            {
+                if (PHelp.instance) PHelp.instance.GetWeapon(item, PHelp.instance.netId);
+            });
 
         var selection = UI("CharacterSelection", null);
         foreach (var name in new[] { "Winston", "Izzy", "Max" })
@@ -539,6 +548,19 @@ public static class Scenes
     static T Asset<T>(string name) where T : UnityEngine.Object, new()
     {
         return new T { name = name };
+    }
+
+    /// <summary>The day or night animation of DayNightEffects' fields.</summary>
+    static AnimationClip DayNightClip(string name, float fogDensity, float dayLight, float nightLight, Color fogColor, float campfireScale, float campfireRange)
+    {
+        var clip = Asset<AnimationClip>(name);
+        clip.SetValue("globalFogDensity", fogDensity);
+        clip.SetValue("dayLightIntensity", dayLight);
+        clip.SetValue("nightLightIntensity", nightLight);
+        clip.SetValue("fogColor", fogColor);
+        clip.SetValue("campfireYScale", campfireScale);
+        clip.SetValue("campfireRange", campfireRange);
+        return clip;
     }
 
     static GameObject Obj(string name, GameObject parent = null, float x = 0, float y = 0, float z = 0)

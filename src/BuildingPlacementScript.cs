@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 
 /// <summary>
-/// On a building item: while the local player holds it, it follows the cursor on the ground, and a left click places the
+/// On a building item: while the local player holds it and lives, it follows the cursor on the ground, and a left click places the
 /// building there. TowerScript removes this script once the building is placed.
 /// </summary>
 public class BuildingPlacementScript : MonoBehaviour {
@@ -16,7 +16,7 @@ public class BuildingPlacementScript : MonoBehaviour {
     }
 
     void Update() {
-        if (!weapon.isEquiped || !weapon._Player || !weapon._Player.isLocalPlayer || PHelp.localMovement.isInUI) {
+        if (!weapon.isEquiped || !weapon._Player || !weapon._Player.isLocalPlayer || PHelp.localMovement.isInUI || PHelp.localHealth.isDead) {
             return;
         }
 

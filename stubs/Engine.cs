@@ -211,6 +211,8 @@ namespace UnityEngine
             foreach (var mb in Behaviours())
                 if (mb.onEnabled && mb.started && !mb.destroyed) Call(mb, "FixedUpdate");
             Physics.Step();
+            foreach (var animator in Live.OfType<Animator>().ToList())
+                if (animator.isActiveAndEnabled && !animator.destroyed) animator.Animate();
             foreach (var mb in Behaviours())
                 if (mb.onEnabled && mb.started && !mb.destroyed) Call(mb, "Update");
             RunCoroutines(false);

@@ -47,6 +47,21 @@ namespace UnityEngine
     public class Sprite : Object { }
     public class AudioClip : Object { }
 
+    /// <summary>An animation clip in its plainest form: the field values it writes on the components of the Animator's object.</summary>
+    public class AnimationClip : Object
+    {
+        readonly Dictionary<string, object> values = new Dictionary<string, object>();
+
+        public void SetValue(string field, object value) { values[field] = value; }
+
+        internal void Write(GameObject go)
+        {
+            foreach (var part in go.components)
+                foreach (var v in values)
+                    part.GetType().GetField(v.Key)?.SetValue(part, v.Value);
+        }
+    }
+
     public class Renderer : Behaviour
     {
         public Material material;
@@ -82,6 +97,16 @@ namespace UnityEngine
         public string[] layers = { "Base Layer" };
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         readonly Dictionary<int, float> weights = new Dictionary<int, float>();
+        /// <summary>The controller's two states, where the scene gives them: the bool parameter that chooses one, and the clip each value plays.</summary>
+        public string stateParameter;
+        public AnimationClip trueClip, falseClip;
+
+        /// <summary>The playing state's clip writes its values, once a frame.</summary>
+        internal void Animate()
+        {
+            var clip = stateParameter == null ? null : GetBool(stateParameter) ? trueClip : falseClip;
+            if (clip) clip.Write(gameObject);
+        }
 
         public void SetBool(string name, bool value) { parameters[name] = value; }
         public bool GetBool(string name) { object v; return parameters.TryGetValue(name, out v) && (bool)v; }

@@ -20,7 +20,7 @@ public class NightTests : GameTest
         Do("wait 9.5");
         Assert.False(DayNightEffects.instance.isDayCurrently);
         Assert.False(DayNightEffects.instance.GetComponent<Animator>().GetBool("Day"));
-        Assert.Equal(2, MasterSpawner.instance.roundNumber);
+        Assert.Equal(1, MasterSpawner.instance.roundNumber);
         Assert.Equal(3, MasterSpawner.instance.GetMaxEnemiesThisRound());
         for (int i = 0; i < 4; i++)
         {
@@ -30,10 +30,10 @@ public class NightTests : GameTest
         Assert.Equal(0, MasterSpawner.instance.GetEnemiesLeftToSpawnThisRound());
         Do("wait 1.5");
         Assert.True(DayNightEffects.instance.isDayCurrently);
-        Assert.Equal(2, DayNightEffects.instance.nightsSurvived);
-        Assert.Equal("Nights survived: 2", Find<Text>("NightsSurvived").text);
+        Assert.Equal(1, DayNightEffects.instance.nightsSurvived);
+        Assert.Equal("Nights survived: 1", Find<Text>("NightsSurvived").text);
         Assert.InRange(DayNightEffects.instance.waitTillNextRound, 5, 10);
-        Assert.Equal(1.1f, DayNightEffects.instance.enemyHpScale, 4);
+        Assert.Equal(1f, DayNightEffects.instance.enemyHpScale);
     }
 
     [Fact]
@@ -81,16 +81,26 @@ public class NightTests : GameTest
     }
 
     [Fact]
-    public void Job25_DayNightEffectsLightTheCamp()
+    public void Job25_DayNightEffectsLightTheCamp_ByDayAndByNight()
     {
         Host();
         var dayNight = DayNightEffects.instance;
-        Assert.Equal(1.57f, GameObject.Find("Main Camera").GetComponent<UnityStandardAssets.ImageEffects.GlobalFog>().heightDensity);
+        var fog = GameObject.Find("Main Camera").GetComponent<UnityStandardAssets.ImageEffects.GlobalFog>();
+        Assert.Equal(0.5f, fog.heightDensity);
+        Assert.Equal(1.2f, dayNight.dayDirectionalLight.intensity);
+        Assert.Equal(0.2f, dayNight.nightDirectionalLight.intensity);
+        Assert.Equal(Vector3.one * 0.5f, dayNight.campfireEffect.localScale);
+        Assert.Equal(3f, dayNight.campfireLight.range);
+        Assert.Equal(new Color(0.6f, 0.65f, 0.7f), RenderSettings.fogColor);
+
+        Do("wait 10");
+        Assert.False(dayNight.isDayCurrently);
+        Assert.Equal(1.57f, fog.heightDensity);
         Assert.Equal(0.2f, dayNight.dayDirectionalLight.intensity);
         Assert.Equal(1.77f, dayNight.nightDirectionalLight.intensity);
         Assert.Equal(Vector3.one * 1f, dayNight.campfireEffect.localScale);
         Assert.Equal(6f, dayNight.campfireLight.range);
-        Assert.Equal(dayNight.fogColor, RenderSettings.fogColor);
+        Assert.Equal(new Color(0.1f, 0.1f, 0.2f), RenderSettings.fogColor);
         Color sum = Shader.globals["_LightSum"];
         Assert.Equal(0.4f * 1.77f + 0.2f, sum.r, 4);
     }

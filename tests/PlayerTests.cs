@@ -104,6 +104,8 @@ public class HealthAndMoneyTests : GameTest
         Assert.True(player.GetComponentInChildren<Animator>().GetBool("Lost"));
         Assert.True(GameObject.Find("GameOverPanel"));
         Assert.Contains("analytics: Player death {Night when died=0, Death position=(0.0, 0.0, -2.0)}", Output);
+        Do("ui get Tower", "wait 0.1", "press Alpha2", "wait 0.02", "press Mouse0", "wait 0.1");
+        Assert.DoesNotContain(All<TowerScript>(), t => t.isPlaced);
     }
 
     [Fact]

@@ -39,13 +39,13 @@ public class RoundRuleTests : GameTest
         Host();
         var spawner = MasterSpawner.instance;
         var straggler = SpawnEnemy(new Vector3(0, 0, 12));
-        Assert.Equal(1, spawner.StartNextRound());
+        Assert.Equal(0, spawner.StartNextRound());
         Assert.Contains("round not finished", Output);
         Assert.True(DayNightEffects.instance.isDayCurrently);
 
         straggler.OnHit(null, 1000);
         Do("wait 0.02");
-        Assert.Equal(2, spawner.StartNextRound());
+        Assert.Equal(1, spawner.StartNextRound());
         Assert.False(DayNightEffects.instance.isDayCurrently);
         Assert.Equal(3, spawner.GetEnemiesLeftToSpawnThisRound());
         spawner.SetRoundTo(6);
