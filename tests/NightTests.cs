@@ -84,24 +84,22 @@ public class NightTests : GameTest
     public void Job25_DayNightEffectsLightTheCamp_ByDayAndByNight()
     {
         Host();
-        var dayNight = DayNightEffects.instance;
-        var fog = GameObject.Find("Main Camera").GetComponent<UnityStandardAssets.ImageEffects.GlobalFog>();
-        Assert.Equal(0.5f, fog.heightDensity);
-        Assert.Equal(1.2f, dayNight.dayDirectionalLight.intensity);
-        Assert.Equal(0.2f, dayNight.nightDirectionalLight.intensity);
-        Assert.Equal(Vector3.one * 0.5f, dayNight.campfireEffect.localScale);
-        Assert.Equal(3f, dayNight.campfireLight.range);
-        Assert.Equal(new Color(0.6f, 0.65f, 0.7f), RenderSettings.fogColor);
-
+        AssertLook(0.5f, 1.2f, 0.2f, 0.5f, 3, new Color(0.6f, 0.65f, 0.7f));
         Do("wait 10");
-        Assert.False(dayNight.isDayCurrently);
-        Assert.Equal(1.57f, fog.heightDensity);
-        Assert.Equal(0.2f, dayNight.dayDirectionalLight.intensity);
-        Assert.Equal(1.77f, dayNight.nightDirectionalLight.intensity);
-        Assert.Equal(Vector3.one * 1f, dayNight.campfireEffect.localScale);
-        Assert.Equal(6f, dayNight.campfireLight.range);
-        Assert.Equal(new Color(0.1f, 0.1f, 0.2f), RenderSettings.fogColor);
+        Assert.False(DayNightEffects.instance.isDayCurrently);
+        AssertLook(1.57f, 0.2f, 1.77f, 1, 6, new Color(0.1f, 0.1f, 0.2f));
         Color sum = Shader.globals["_LightSum"];
         Assert.Equal(0.4f * 1.77f + 0.2f, sum.r, 4);
+    }
+
+    static void AssertLook(float fogDensity, float dayLight, float nightLight, float campfireScale, float campfireRange, Color fogColor)
+    {
+        var dayNight = DayNightEffects.instance;
+        Assert.Equal(fogDensity, GameObject.Find("Main Camera").GetComponent<UnityStandardAssets.ImageEffects.GlobalFog>().heightDensity);
+        Assert.Equal(dayLight, dayNight.dayDirectionalLight.intensity);
+        Assert.Equal(nightLight, dayNight.nightDirectionalLight.intensity);
+        Assert.Equal(Vector3.one * campfireScale, dayNight.campfireEffect.localScale);
+        Assert.Equal(campfireRange, dayNight.campfireLight.range);
+        Assert.Equal(fogColor, RenderSettings.fogColor);
     }
 }
