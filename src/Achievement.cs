@@ -71,6 +71,10 @@ public class Achievement : MonoBehaviour {
         if ( !aQuiet ) {
             if ( SceneManager.GetActiveScene( ).name != mainMenuName )
                 AchievementManager.instance.AchievementPopup( gameObject );
+            else {
+                AchievementManager.instance.UnlockedAchievements.Add( ID );
+                SaveGame.Save( );
+            }
         }
     }
 

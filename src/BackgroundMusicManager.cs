@@ -17,7 +17,7 @@ public class BackgroundMusicManager : MonoBehaviour
 
     void Awake () {
 
-        audioSource = gameObject.GetComponent<AudioSource>( );
+        audioSource = ( instance ? instance.gameObject : gameObject ).GetComponent<AudioSource>( );
   
         //Switch audio according to Scene
         if ( SceneManager.GetActiveScene().buildIndex == inGameSceneIndex ) {
@@ -29,8 +29,8 @@ public class BackgroundMusicManager : MonoBehaviour
                 
         DontDestroyOnLoad( gameObject ); //Keeps the script on throughout all scenes
 
-        // The clip switch above runs even on a duplicate before it removes itself, but the
-        // surviving instance keeps its own source.
+        // On a duplicate, the clip switch above plays on the surviving instance's source before the
+        // duplicate removes itself.
         if (instance != null && instance != this) {
 
             Destroy(this.gameObject);

@@ -15,7 +15,7 @@ public class DistractBuff : MonoBehaviour {
             if(PlayerStatistics.instance)
                 PlayerStatistics.instance.UpdateTotalNumberOfPowerUps();
         }
-        else Destroy(this);
+        else { enabled = false; Destroy(this); }
     }
 	
 	// Update is called once per frame

@@ -6,7 +6,8 @@ public class ForceToNavMesh : MonoBehaviour
 	void Update ()
 	{
 		NavMeshHit hit;
-		// Samples within 3 units across all areas (mask -1) every frame.
-		NavMesh.SamplePosition(transform.position, out hit, this.maxDist, -1);	
+		// Samples within 3 units across all areas (mask -1) every frame and moves onto the hit.
+		if (NavMesh.SamplePosition(transform.position, out hit, this.maxDist, -1))
+			transform.position = hit.position;
 	}
 }

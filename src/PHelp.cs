@@ -53,6 +53,7 @@ public class PHelp : NetworkBehaviour
         {
             currentWeapon = null;
         }
+        currentWeaponNetid = newId;
 	}
 	
     public static PlayerHealth localHealth
@@ -295,7 +296,7 @@ public class PHelp : NetworkBehaviour
     [Command]
     public void CmdDealDamageToMe(float dmg)
     {
-        localHealth.OnDamaged(dmg);
+        GetComponentInChildren<PlayerHealth>().OnDamaged(dmg);
     }
 
     [Command]

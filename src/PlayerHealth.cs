@@ -136,6 +136,7 @@ public class PlayerHealth : IHealth
             particlePrefab.Play();
         }
 
+        isDead = false;
         pm.enabled = true;
         SetIsTargetable(true);
         SetHealth(maxHealth);

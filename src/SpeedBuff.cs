@@ -21,6 +21,7 @@ public class SpeedBuff : MonoBehaviour {
                 PlayerStatistics.instance.UpdateTotalNumberOfPowerUps();
             }
         } else {
+            enabled = false;
             Destroy(this);
         }
     }

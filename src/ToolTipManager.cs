@@ -10,6 +10,7 @@ public class ToolTipManager : MonoBehaviour {
 	public void ShowTooltip(Vector2 aSlotPosition)
 	{
 	
+		tooltip.transform.position = aSlotPosition;
 		tooltip.SetActive(true);
 	}
 	

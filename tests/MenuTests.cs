@@ -45,13 +45,16 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void Job3_MenuMusicKeptIntoTheGame_InGameMusicWhenTheGameStarts()
+    public void Job3_MusicPlayerKeptIntoTheGame_InGameMusicWhenTheGameStarts()
     {
         Engine.Start(Scenes.Menu);
         Do("ui play", "wait 0.1");
         var players = All<BackgroundMusicManager>();
         Assert.Single(players);
-        Assert.Equal("MenuTheme", players[0].GetComponent<AudioSource>().clip.name);
+        Assert.Equal("NightTheme", players[0].GetComponent<AudioSource>().clip.name);
+        Assert.True(players[0].GetComponent<AudioSource>().isPlaying);
+        BackToMenuAfterGameOver();
+        Assert.Equal("MenuTheme", Find<AudioSource>("Music").clip.name);
 
         Engine.Reset();
         Scenes.Register();

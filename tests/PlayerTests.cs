@@ -109,6 +109,19 @@ public class HealthAndMoneyTests : GameTest
     }
 
     [Fact]
+    public void DamageCommandHurtsThePlayerThatSentIt()
+    {
+        var host = Host();
+        var other = Object.Instantiate(UnityEngine.Networking.NetworkManager.singleton.playerPrefab);
+        UnityEngine.Networking.NetworkServer.Spawn(other);
+        Do("wait 0.1");
+        float before = other.GetComponent<PlayerHealth>().health;
+        other.GetComponent<PHelp>().DealDamageToMe(10);
+        Assert.Equal(before - 10, other.GetComponent<PlayerHealth>().health);
+        Assert.Equal(100f, host.GetComponent<PlayerHealth>().health);
+    }
+
+    [Fact]
     public void Job19_CoinAddsMoney_ShownCountingUp()
     {
         var player = Host();

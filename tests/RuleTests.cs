@@ -105,7 +105,8 @@ public class StatisticsRuleTests : GameTest
         Assert.Equal(1f, hunter.content.fillAmount);
         Assert.Single(Output.Split('\n'), l => l == "trophy unlocked: 5");
         Assert.Equal(0, AchievementManager.instance.popUpManager.transform.childCount);
-        Assert.Empty(AchievementManager.instance.UnlockedAchievements);
+        Assert.Equal(new[] { 5 }, AchievementManager.instance.UnlockedAchievements);
+        Assert.True(File.Exists("Save.sav"));
 
         var gunslinger = AchievementManager.instance.GetComponentsInChildren<Achievement>(true).Single(a => a.ID == 6);
         AchievementManager.instance.UnlockedAchievements = new System.Collections.Generic.List<int> { 6 };
