@@ -21,7 +21,7 @@ public class AddCharacterModel : NetworkBehaviour {
 	[Command]
 	public void CmdSetCharacter(string charName)
 	{
-		GameObject go = (GameObject)Instantiate( NetworkManager.singleton.spawnPrefabs.Find( a => a.name == charName) );
+		GameObject go = Instantiate( NetworkManager.singleton.spawnPrefabs.Find( a => a.name == charName) );
 		go.GetComponent<CharacterModel>().ownerId = netId;
 		NetworkServer.Spawn(go);
 	}

@@ -212,7 +212,7 @@ public class EnemyHealth : IHealth {
         Vector3 pos = transform.position;
         pos += Vector3.up;
         pos += transform.right * Random.Range(-0.25f, 0.25f);
-        GameObject g = (GameObject)Instantiate(dmgText, pos+Vector3.up*1.5f, Quaternion.identity);
+        GameObject g = Instantiate(dmgText, pos+Vector3.up*1.5f, Quaternion.identity);
         g.GetComponent<DrawValue>().value = dmg;
     }
 

@@ -147,7 +147,7 @@ public class ItemBarButton : MonoBehaviour {
 				ammoCountText.text = sameSbis.Count.ToString ();
 			}
 				
-			hotkeyText.text = KeyCodeToString (hotkey).ToString();
+			hotkeyText.text = KeyCodeToString (hotkey);
 
 		} else {
 			if (sameSbis.Count > 0) {

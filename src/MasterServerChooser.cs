@@ -19,7 +19,7 @@ public class MasterServerChooser : MonoBehaviour {
 	/// </summary>
 	public void Changed(){
 
-		LobbyManager lm = FindObjectOfType<LobbyManager> () as LobbyManager;
+		LobbyManager lm = FindObjectOfType<LobbyManager> ();
 
 		if (!!lm && !!usat) {
 			if (usat.isOn) {

@@ -215,7 +215,7 @@ public class MasterSpawner : NetworkBehaviour
 		Transform validSpawnPoint = FindValidSpawnPoint();
 		if(validSpawnPoint != null)
 		{
-			GameObject enemyObject = Instantiate(weakEnemyprefs[0], validSpawnPoint.position, validSpawnPoint.rotation) as GameObject;
+			GameObject enemyObject = Instantiate(weakEnemyprefs[0], validSpawnPoint.position, validSpawnPoint.rotation);
 			
 			enemyList.Add(enemyObject.GetComponentInChildren<EnemyHealth>(true));
 			
@@ -269,17 +269,17 @@ public class MasterSpawner : NetworkBehaviour
 			case DifficultyType.Weak:
 				enemyType = Random.Range(0, weakEnemyprefs.Count);
 				enemyObject = Instantiate(weakEnemyprefs[enemyType], aSpawnPoint.position, 
-				                          aSpawnPoint.rotation) as GameObject;
+				                          aSpawnPoint.rotation);
 				break;
 			case DifficultyType.Medium:
 				enemyType = Random.Range(0, mediumEnemyprefs.Count);
 				enemyObject = Instantiate(mediumEnemyprefs[enemyType], aSpawnPoint.position, 
-				                          aSpawnPoint.rotation) as GameObject;
+				                          aSpawnPoint.rotation);
 			break;
 			case DifficultyType.Hard:
 				enemyType = Random.Range(0, hardEnemyprefs.Count);
 				enemyObject = Instantiate(hardEnemyprefs[enemyType], aSpawnPoint.position, 
-				                          aSpawnPoint.rotation) as GameObject;
+				                          aSpawnPoint.rotation);
 			break;
 			default:
 				enemyObject = new GameObject();
@@ -312,7 +312,7 @@ public class MasterSpawner : NetworkBehaviour
 	public GameObject SpawnEnemy(GameObject pref, Vector3 position, Quaternion rotation)
 	{
 		GameObject enemyObject;
-		enemyObject = Instantiate(pref, position, rotation) as GameObject;
+		enemyObject = Instantiate(pref, position, rotation);
 		
 		enemyList.Add(enemyObject.GetComponentInChildren<EnemyHealth>(true));
 		

@@ -135,7 +135,7 @@ public class PHelp : NetworkBehaviour
     [Command]
     void CmdPlaceBuilding(GameObject go, Vector3 position, Quaternion rotation, GameObject player)
     {
-        GameObject go2 =Instantiate(NetworkManager.singleton.spawnPrefabs.Find(a => a.GetComponent<SkillBarItem>() && a.GetComponent<SkillBarItem>().itemName == go.GetComponent<SkillBarItem>().itemName),position,rotation) as GameObject;
+        GameObject go2 =Instantiate(NetworkManager.singleton.spawnPrefabs.Find(a => a.GetComponent<SkillBarItem>() && a.GetComponent<SkillBarItem>().itemName == go.GetComponent<SkillBarItem>().itemName),position,rotation);
         go2.GetComponent<FiringMechanism_InGame>().enabled = true;
 		go2.GetComponent<FiringMechanism_InGame>()._Player = player.GetComponentInChildren<PHelp>(true); //players never get unspawned so this should be ok
 
@@ -194,7 +194,7 @@ public class PHelp : NetworkBehaviour
             if(sbi && sbi.itemName == weaponName)
 			{
                 go = sbi.gameObject;
-                GameObject go2 = (GameObject)Instantiate(go);
+                GameObject go2 = Instantiate(go);
                 NetworkServer.Spawn(go2);
                 
 				RpcGetWeapon(go2,netid);

@@ -44,7 +44,7 @@ public class RoundCalculator : MonoBehaviour
 	{
 		// With defaults (0.6, 5), round 2 gives t = 2/4 and a multiplier of 0.8. Round 4 reaches
 		// 1. Lerp clamps t at 1.
-		return Mathf.Min( Mathf.Lerp(startSpeedMultipler, 1f, (float)MasterSpawner.instance.roundNumber / ((float)maxSpeedAtRound - 1f)), 1f);
+		return Mathf.Min( Mathf.Lerp(startSpeedMultipler, 1f, MasterSpawner.instance.roundNumber / (maxSpeedAtRound - 1f)), 1f);
 	}
 
 	void Awake()

@@ -9,7 +9,7 @@ public class TooltipManagerButton : MonoBehaviour, IPointerEnterHandler, IPointe
 	/// </summary>
 	public void OnPointerEnter(PointerEventData eventData)
 	{
-		gameObject.GetComponentInParent<ToolTipManager>().ShowTooltip((Vector2)gameObject.transform.position);
+		gameObject.GetComponentInParent<ToolTipManager>().ShowTooltip(gameObject.transform.position);
 	}
 
 
