@@ -101,11 +101,11 @@ public class AchievementManager : MonoBehaviour {
     /// away, so an unlock survives a crash.
     /// </summary>
     public void AchievementPopup ( GameObject aGameObject ) {
-        var temp = Instantiate( aGameObject );
-        UnlockedAchievements.Add( temp.GetComponent<Achievement>( ).ID );
-        temp.transform.SetParent( popUpManager.transform, false );
+        var popup = Instantiate( aGameObject );
+        UnlockedAchievements.Add( popup.GetComponent<Achievement>( ).ID );
+        popup.transform.SetParent( popUpManager.transform, false );
 
-        PopupLifeCycle( temp, 0f, 3f );
+        PopupLifeCycle( popup, 0f, 3f );
 
         SaveGame.Save();
     }

@@ -87,9 +87,7 @@ public class EnemyHealth : IHealth {
     {
         if (isDead)
             return;
-        Vector3 pos = default(Vector3);
-        Vector3 dir = direction;
-        OnHitEffect(dmg, pos, dir, _forceMultipler);
+        OnHitEffect(dmg, Vector3.zero, direction, _forceMultipler);
         SetHealth(health - dmg);
         ShowDamage(dmg);
     }

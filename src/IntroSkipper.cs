@@ -26,7 +26,7 @@ public class IntroSkipper : MonoBehaviour {
     }
 
 
-    private void SceneManager_sceneLoaded(Scene arg0, LoadSceneMode arg1) {
+    private void SceneManager_sceneLoaded(Scene scene, LoadSceneMode mode) {
         DontDestroyOnLoad(gameObject);
         DoSkipIntro();
     }

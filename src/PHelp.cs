@@ -206,15 +206,15 @@ public class PHelp : NetworkBehaviour
 	{
         List<NetworkIdentity> nids = new List<NetworkIdentity>(FindObjectsOfType<NetworkIdentity>());
         NetworkIdentity nid = nids.Find(a=>a.netId == netid);
-        GameObject temp = null;
+        GameObject owner = null;
         if (nid)
         {
-            temp = nid.gameObject;
+            owner = nid.gameObject;
         }
         
-        if(temp)
+        if(owner)
         {
-            WeaponSpawPosition wsp = temp.GetComponentInChildren<WeaponSpawPosition>(true);
+            WeaponSpawPosition wsp = owner.GetComponentInChildren<WeaponSpawPosition>(true);
             if(wsp)
             {
                 weaponGo.transform.SetParent(wsp.transform);

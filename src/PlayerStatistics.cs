@@ -78,11 +78,11 @@ public class PlayerStatistics : MonoBehaviour {
 
     public void UpdateCurrentlyOwnedWeapons() {
 
-        var temp = PHelp.localInventory.gameObject.transform.GetComponentsInChildren<FiringMechanism_InGame>( );
+        var firingMechanisms = PHelp.localInventory.gameObject.transform.GetComponentsInChildren<FiringMechanism_InGame>( );
 
         List<FiringMechanism_InGame> weapons = new List<FiringMechanism_InGame>();
 
-        foreach ( FiringMechanism_InGame fm in temp ) {
+        foreach ( FiringMechanism_InGame fm in firingMechanisms ) {
             if ( !fm.isBuilding )
                 weapons.Add( fm );
         }
@@ -118,10 +118,10 @@ public class PlayerStatistics : MonoBehaviour {
 
         if ( distanceTravelledAtStartOfNight == value ) {
 
-            float value2;
-            Stats.TryGetValue( StatType.NumberOfNightsStandingCompletelyStillInARow, out value2 );
+            float nightsStandingStill;
+            Stats.TryGetValue( StatType.NumberOfNightsStandingCompletelyStillInARow, out nightsStandingStill );
 
-            updatedValue = value2 + 1;
+            updatedValue = nightsStandingStill + 1;
         }
 
         Stats[ StatType.NumberOfNightsStandingCompletelyStillInARow ] = updatedValue;
@@ -594,11 +594,10 @@ public class PlayerStatistics : MonoBehaviour {
 
     public void UpdateDistanceMoved( Vector3 aMovementVector ) {
 
-        float value2;
-        Stats.TryGetValue( StatType.DistanceMoved, out value2 );
+        float value;
+        Stats.TryGetValue( StatType.DistanceMoved, out value );
         // Movement is stored divided by 1000, so a vector of length 500 adds 0.5.
-        float value = value2 + ( aMovementVector.magnitude / 1000 );
-        Stats[ StatType.DistanceMoved ] = value;
+        Stats[ StatType.DistanceMoved ] = value + ( aMovementVector.magnitude / 1000 );
 
         StatisticsChanged();
     }

@@ -18,10 +18,10 @@ internal class SaveFileHandler<T> {
    
 	public static void Save(T obj, string filename) {
 		using ( var rijndael = new RijndaelManaged {Key = key, IV = iv}) {
-			using ( var ouptStream = File.Create( filename ) ) {
+			using ( var outputStream = File.Create( filename ) ) {
 				// Disposing the crypto stream writes the final padded block, so it has to close
 				// before the file stream.
-				using ( var cryptoStream = new CryptoStream( ouptStream, rijndael.CreateEncryptor( ), CryptoStreamMode.Write ) ) {
+				using ( var cryptoStream = new CryptoStream( outputStream, rijndael.CreateEncryptor( ), CryptoStreamMode.Write ) ) {
 					new BinaryFormatter( ).Serialize( cryptoStream, obj );
 				}
 			}
