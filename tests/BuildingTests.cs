@@ -6,7 +6,7 @@ using Xunit;
 public class BuildingTests : GameTest
 {
     [Fact]
-    public void Job14_TowerPlacedWhereClicked_AimsAndFiresByItself_BarsFollowHealth()
+    public void TowerPlacedWhereClicked_AimsAndFiresByItself_BarsFollowHealth()
     {
         var player = Host();
         Do("ui get Tower", "wait 0.1", "ui get Tower", "wait 0.1");
@@ -31,7 +31,7 @@ public class BuildingTests : GameTest
     }
 
     [Fact]
-    public void Job14_TowerLimitRefusesTheNext_TowerBlowsUpHurtingEnemiesNearby()
+    public void TowerLimitRefusesTheNext_TowerBlowsUpHurtingEnemiesNearby()
     {
         var player = Host();
         Do("ui get Tower", "wait 0.1", "ui get Tower", "wait 0.1", "ui get Tower", "wait 0.1");

@@ -13,7 +13,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void Job1_MenuShownOnlyInMenu_PlayLoadsTheGame_MenuDropsTheLobbyManager()
+    public void MenuShownOnlyInMenu_PlayLoadsTheGame_MenuDropsTheLobbyManager()
     {
         Engine.Start(Scenes.Menu);
         Do("wait 0.1");
@@ -30,7 +30,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void Job2_MenuCameraOrbitsTheCampfire_FogAndLightsApplied()
+    public void MenuCameraOrbitsTheCampfire_FogAndLightsApplied()
     {
         Engine.Start(Scenes.Menu);
         var camera = GameObject.Find("Main Camera").transform;
@@ -45,7 +45,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void Job3_MusicPlayerKeptIntoTheGame_InGameMusicWhenTheGameStarts()
+    public void MusicPlayerKeptIntoTheGame_InGameMusicWhenTheGameStarts()
     {
         Engine.Start(Scenes.Menu);
         Do("ui play", "wait 0.1");
@@ -65,7 +65,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void Job4_IntroShownOnFirstLoadOnly()
+    public void IntroShownOnFirstLoadOnly()
     {
         Engine.Start(Scenes.Menu);
         Do("wait 0.1");
@@ -77,7 +77,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void Job5_WebsiteButtonOpensTheUrl()
+    public void WebsiteButtonOpensTheUrl()
     {
         Engine.Start(Scenes.Menu);
         Do("ui website");
@@ -85,7 +85,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void Job6_RegionTogglesSetTheMatchmakingHost()
+    public void RegionTogglesSetTheMatchmakingHost()
     {
         Engine.Start(Scenes.Menu);
         Do("ui play", "wait 0.1", "ui EU");
@@ -98,7 +98,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void Job7_WindowFollowsTheDrag()
+    public void WindowFollowsTheDrag()
     {
         Engine.Start(Scenes.Menu);
         Do("press Tab", "drag window 30 -20", "drag window 5 5");
@@ -108,7 +108,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void Job8_TooltipShownWhileHovered()
+    public void TooltipShownWhileHovered()
     {
         Engine.Start(Scenes.Menu);
         Do("press Tab", "hover help");

@@ -6,7 +6,7 @@ using Xunit;
 public class NetworkTests : GameTest
 {
     [Fact]
-    public void Job9_HostJoinLeaveStop_AndTheKeys()
+    public void HostJoinLeaveStop_AndTheKeys()
     {
         Engine.Start(Scenes.Menu);
         Do("ui play", "wait 0.1", "ui host", "wait 0.1");
@@ -39,7 +39,7 @@ public class NetworkTests : GameTest
     }
 
     [Fact]
-    public void Job9_WithoutALobbyTheGameHostsItself()
+    public void WithoutALobbyTheGameHostsItself()
     {
         Engine.Start(Scenes.Game);
         Do("wait 0.1");
@@ -49,7 +49,7 @@ public class NetworkTests : GameTest
     }
 
     [Fact]
-    public void Job10_ChosenCharacterJoinsThePlayer_NameShownAfterIt()
+    public void ChosenCharacterJoinsThePlayer_NameShownAfterIt()
     {
         Engine.Start(Scenes.Menu);
         Do("ui play", "ui host", "wait 0.1");
@@ -69,7 +69,7 @@ public class NetworkTests : GameTest
     }
 
     [Fact]
-    public void Job24_MoneyPickupRelayedToEveryClient_PickupRelayLogged()
+    public void MoneyPickupRelayedToEveryClient_PickupRelayLogged()
     {
         var player = Host();
         var coin = Object.Instantiate(player.moneyPref, player.transform.position, Quaternion.identity);

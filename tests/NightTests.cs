@@ -11,7 +11,7 @@ public class NightTests : GameTest
     }
 
     [Fact]
-    public void Job15_CountdownThenANightOfWaves_ThenDayAgainWithTheNightCounted()
+    public void CountdownThenANightOfWaves_ThenDayAgainWithTheNightCounted()
     {
         Host();
         Do("wait 1");
@@ -37,7 +37,7 @@ public class NightTests : GameTest
     }
 
     [Fact]
-    public void Job16_EnemyChasesAndHitsThePlayer_TurnsOnTheTowerThatShootsIt()
+    public void EnemyChasesAndHitsThePlayer_TurnsOnTheTowerThatShootsIt()
     {
         var player = Host();
         var health = player.GetComponent<PlayerHealth>();
@@ -58,7 +58,7 @@ public class NightTests : GameTest
     }
 
     [Fact]
-    public void Job17_ShotEnemyShowsDamage_DiesIntoARagdoll_DropsCoins_CountsTheKill_OutlinedOnHover()
+    public void ShotEnemyShowsDamage_DiesIntoARagdoll_DropsCoins_CountsTheKill_OutlinedOnHover()
     {
         var player = Host();
         var enemy = SpawnEnemy(new Vector3(0, 0, 8));
@@ -81,7 +81,7 @@ public class NightTests : GameTest
     }
 
     [Fact]
-    public void Job25_DayNightEffectsLightTheCamp_ByDayAndByNight()
+    public void DayNightEffectsLightTheCamp_ByDayAndByNight()
     {
         Host();
         AssertLook(0.5f, 1.2f, 0.2f, 0.5f, 3, new Color(0.6f, 0.65f, 0.7f));

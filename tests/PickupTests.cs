@@ -6,7 +6,7 @@ using Xunit;
 public class PickupTests : GameTest
 {
     [Fact]
-    public void Job20_AmmoHealthAndTowerHealthPickups()
+    public void AmmoHealthAndTowerHealthPickups()
     {
         var player = Host();
         var pistol = player.currentWeapon;
@@ -32,7 +32,7 @@ public class PickupTests : GameTest
     }
 
     [Fact]
-    public void Job21_PowerUpsLastTheirTime_ShownInTheHud()
+    public void PowerUpsLastTheirTime_ShownInTheHud()
     {
         var player = Host();
         var pistol = player.currentWeapon;

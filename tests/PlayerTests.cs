@@ -8,7 +8,7 @@ public class PlayerTests : GameTest
     static ItemBarButton Slot(int number) { return Find<ItemBarButton>("Slot" + number); }
 
     [Fact]
-    public void Job11_PlayerStartsOnASpawnPoint_MovesWithTheKeys_TurnsToTheCursor()
+    public void PlayerStartsOnASpawnPoint_MovesWithTheKeys_TurnsToTheCursor()
     {
         var player = Host();
         Assert.Equal(new Vector3(0, 0, -2), player.transform.position);
@@ -23,7 +23,7 @@ public class PlayerTests : GameTest
     }
 
     [Fact]
-    public void Job12_HotbarEquipsByKeyAndWheel_ShootsReloadsAndShowsAmmo()
+    public void HotbarEquipsByKeyAndWheel_ShootsReloadsAndShowsAmmo()
     {
         var player = Host();
         var pistol = player.currentWeapon;
@@ -61,7 +61,7 @@ public class PlayerTests : GameTest
     }
 
     [Fact]
-    public void Job13_WeaponGotByNameJoinsThePlayerAndTheHotbar()
+    public void WeaponGotByNameJoinsThePlayerAndTheHotbar()
     {
         var player = Host();
         Do("ui get Rocket Launcher", "wait 0.1");
@@ -82,7 +82,7 @@ public class PlayerTests : GameTest
 public class HealthAndMoneyTests : GameTest
 {
     [Fact]
-    public void Job18_PlayerHurtByEnemies_RespawnsAtTheSwitch_DiesIntoGameOver()
+    public void PlayerHurtByEnemies_RespawnsAtTheSwitch_DiesIntoGameOver()
     {
         var player = Host();
         var health = player.GetComponent<PlayerHealth>();
@@ -122,7 +122,7 @@ public class HealthAndMoneyTests : GameTest
     }
 
     [Fact]
-    public void Job19_CoinAddsMoney_ShownCountingUp()
+    public void CoinAddsMoney_ShownCountingUp()
     {
         var player = Host();
         var coin = Object.Instantiate(player.moneyPref, player.transform.position, Quaternion.identity);

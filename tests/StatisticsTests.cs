@@ -12,7 +12,7 @@ public class StatisticsTests : GameTest
     }
 
     [Fact]
-    public void Job22_KillUnlocksAnAchievement_TrophyAndPopup_PanelKeysAndTabs()
+    public void KillUnlocksAnAchievement_TrophyAndPopup_PanelKeysAndTabs()
     {
         var player = Host();
         var panel = Find<CanvasGroup>("AchievementPanel");
@@ -48,7 +48,7 @@ public class StatisticsTests : GameTest
     }
 
     [Fact]
-    public void Job23_StatisticsAndUnlocksSurviveARestart()
+    public void StatisticsAndUnlocksSurviveARestart()
     {
         Host();
         SpawnEnemy(new Vector3(0, 0, 10)).OnHit(null, 1000);
@@ -83,7 +83,7 @@ public class MenuReturnTests : GameTest
 public class EffectsTests : GameTest
 {
     [Fact]
-    public void Job26_SmallEffects_EditorOnlyTextsHiddenInABuild()
+    public void SmallEffects_EditorOnlyTextsHiddenInABuild()
     {
         var player = Host();
         AimAt(new Vector3(-10, 0, -2));
